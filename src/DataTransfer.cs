@@ -77,13 +77,19 @@ namespace UpdateDB
             // The connection is opened here and held across Fill and Update, so both run on it
             // instead of the adapter opening it for each.
             oleDbConnection1.Open();
-            oleDbDataAdapter1.Fill(dataSet, tableName);
-            DataTransfer.MoveDataOneByOne(dataSet1.Tables[tableName], dataSet.Tables[tableName]);
-            DataTable item = dataSet.Tables[0];
-            // The whole table is passed rather than GetChanges, so an empty result needs no null
-            // check. Deleted rows precede added ones, so the removals run first.
-            oleDbDataAdapter1.Update(item);
-            oleDbConnection1.Close();
+            try
+            {
+                oleDbDataAdapter1.Fill(dataSet, tableName);
+                DataTransfer.MoveDataOneByOne(dataSet1.Tables[tableName], dataSet.Tables[tableName]);
+                DataTable item = dataSet.Tables[0];
+                // The whole table is passed rather than GetChanges, so an empty result needs no null
+                // check. Deleted rows precede added ones, so the removals run first.
+                oleDbDataAdapter1.Update(item);
+            }
+            finally
+            {
+                oleDbConnection1.Close();
+            }
         }
 
         private static void MoveDataOneByOne(DataTable dt, DataTable desTable)
