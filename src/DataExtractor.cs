@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Data;
 using System.Data.OleDb;
 
@@ -192,32 +191,19 @@ namespace UpdateDB
             {
                 dataRow.Delete();
             }
-            IEnumerator enumerator = dtSource.Rows.GetEnumerator();
-            try
+            foreach (DataRow current in dtSource.Rows)
             {
-                while (enumerator.MoveNext())
+                DataRow dataRow1 = dtTarget.NewRow();
+                foreach (DataColumn column in dtTarget.Columns)
                 {
-                    DataRow current = (DataRow)enumerator.Current;
-                    DataRow dataRow1 = dtTarget.NewRow();
-                    foreach (DataColumn column in dtTarget.Columns)
+                    if (!dtSource.Columns.Contains(column.ColumnName))
                     {
-                        if (!dtSource.Columns.Contains(column.ColumnName))
-                        {
-                            continue;
-                        }
-                        dataRow1[column.ColumnName] = current[column.ColumnName];
+                        continue;
                     }
-                    dataRow1.EndEdit();
-                    dtTarget.Rows.Add(dataRow1);
+                    dataRow1[column.ColumnName] = current[column.ColumnName];
                 }
-            }
-            finally
-            {
-                IDisposable disposable = enumerator as IDisposable;
-                if (disposable != null)
-                {
-                    disposable.Dispose();
-                }
+                dataRow1.EndEdit();
+                dtTarget.Rows.Add(dataRow1);
             }
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Data;
 using System.Data.OleDb;
 
@@ -98,32 +97,19 @@ namespace UpdateDB
             {
                 dataRow.Delete();
             }
-            IEnumerator enumerator = dt.Rows.GetEnumerator();
-            try
+            foreach (DataRow current in dt.Rows)
             {
-                while (enumerator.MoveNext())
+                DataRow dataRow1 = desTable.NewRow();
+                foreach (DataColumn column in desTable.Columns)
                 {
-                    DataRow current = (DataRow)enumerator.Current;
-                    DataRow dataRow1 = desTable.NewRow();
-                    foreach (DataColumn column in desTable.Columns)
+                    if (!dt.Columns.Contains(column.ColumnName))
                     {
-                        if (!dt.Columns.Contains(column.ColumnName))
-                        {
-                            continue;
-                        }
-                        dataRow1[column.ColumnName] = current[column.ColumnName];
+                        continue;
                     }
-                    dataRow1.EndEdit();
-                    desTable.Rows.Add(dataRow1);
+                    dataRow1[column.ColumnName] = current[column.ColumnName];
                 }
-            }
-            finally
-            {
-                IDisposable disposable = enumerator as IDisposable;
-                if (disposable != null)
-                {
-                    disposable.Dispose();
-                }
+                dataRow1.EndEdit();
+                desTable.Rows.Add(dataRow1);
             }
         }
 
