@@ -45,9 +45,9 @@ namespace UpdateDB
         private static void ExtractPackedUnit(string source, string target)
         {
             string str = "PackedUnit";
-            string str1 = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", source);
+            string sourceConnStr = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", source);
             DataSet dataSet = new DataSet();
-            OleDbConnection oleDbConnection = new OleDbConnection(str1);
+            OleDbConnection oleDbConnection = new OleDbConnection(sourceConnStr);
             OleDbCommand oleDbCommand = oleDbConnection.CreateCommand();
             // The inner join drops any PackedUnit row whose PCRef has no ContainerInfo row. The
             // aliases give container columns the target's names, e.g. ExtendSizeLengthwize arrives
@@ -56,8 +56,8 @@ namespace UpdateDB
             oleDbCommand.CommandText = string.Format("Select {0}.*,{1}.*, {0}.ID AS [ID],{0}.Name AS Name,{1}.Name AS ContainerName,{1}.Type AS Category, {1}.OutX AS ContainerOutX,{1}.OutY AS ContainerOutY, {1}.OutZ AS ContainerOutZ,{1}.Weight AS ContainerWeight,{1}.ExtendSizeLengthwize AS ExtendSizeZ,{1}.ExtendSizeWidthwize AS ExtendSizeX, {1}.CornerCuboidXSize AS CornerX,{1}.CornerCuboidYSize AS CornerY, {1}.CornerCuboidZSize AS CornerZ,{1}.DoorHeight AS DoorY,{1}.DoorWidth AS DoorX,{1}.HathLength AS HathZ,{1}.HathHeight AS HathY From ({0} INNER JOIN {1} ON {0}.PCRef ={1}.ID )", "PackedUnit", "ContainerInfo");
             OleDbDataAdapter oleDbDataAdapter = new OleDbDataAdapter(oleDbCommand);
             oleDbDataAdapter.Fill(dataSet, str);
-            string str2 = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", target);
-            OleDbConnection oleDbConnection1 = new OleDbConnection(str2);
+            string targetConnStr = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", target);
+            OleDbConnection oleDbConnection1 = new OleDbConnection(targetConnStr);
             OleDbDataAdapter oleDbDataAdapter1 = new OleDbDataAdapter(string.Format("Select * From {0}", str), oleDbConnection1);
             OleDbCommandBuilder oleDbCommandBuilder = new OleDbCommandBuilder(oleDbDataAdapter1);
             oleDbCommandBuilder.QuotePrefix = "[";
@@ -77,17 +77,17 @@ namespace UpdateDB
         private static void ExtractPackingContainer(string source, string target)
         {
             string str = "PackingContainer";
-            string str1 = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", source);
+            string sourceConnStr = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", source);
             DataSet dataSet = new DataSet();
-            OleDbConnection oleDbConnection = new OleDbConnection(str1);
+            OleDbConnection oleDbConnection = new OleDbConnection(sourceConnStr);
             OleDbCommand oleDbCommand = oleDbConnection.CreateCommand();
             // Uses the same join scheme as PackedUnit, keyed on TypeRef. Packing containers with
             // no matching ContainerInfo row are left out.
             oleDbCommand.CommandText = string.Format("Select {0}.*,{1}.*,{1}.Name AS ContainerName,{0}.ID As [ID],{1}.Type As Category,{1}.ExtendSizeLengthwize AS ExtendSizeZ,{1}.ExtendSizeWidthwize AS ExtendSizeX,{1}.DoorHeight AS DoorY,{1}.DoorWidth AS DoorX,{1}.HathLength AS HathZ,{1}.HathHeight AS HathY From ({0} INNER JOIN {1} ON {0}.TypeRef = {1}.ID)", "PackingContainer", "ContainerInfo");
             OleDbDataAdapter oleDbDataAdapter = new OleDbDataAdapter(oleDbCommand);
             oleDbDataAdapter.Fill(dataSet, str);
-            string str2 = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", target);
-            OleDbConnection oleDbConnection1 = new OleDbConnection(str2);
+            string targetConnStr = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", target);
+            OleDbConnection oleDbConnection1 = new OleDbConnection(targetConnStr);
             OleDbDataAdapter oleDbDataAdapter1 = new OleDbDataAdapter(string.Format("Select * From {0}", str), oleDbConnection1);
             OleDbCommandBuilder oleDbCommandBuilder = new OleDbCommandBuilder(oleDbDataAdapter1);
             oleDbCommandBuilder.QuotePrefix = "[";
@@ -103,9 +103,9 @@ namespace UpdateDB
         private static void ExtractPackingGoods(string source, string target)
         {
             string str = "PackingGoods";
-            string str1 = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", source);
+            string sourceConnStr = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", source);
             DataSet dataSet = new DataSet();
-            OleDbConnection oleDbConnection = new OleDbConnection(str1);
+            OleDbConnection oleDbConnection = new OleDbConnection(sourceConnStr);
             OleDbCommand oleDbCommand = oleDbConnection.CreateCommand();
             oleDbCommand.CommandType = CommandType.Text;
             // GoodsTypeRef is also exposed as TypeRef, the target's column name, and GoodsName
@@ -114,8 +114,8 @@ namespace UpdateDB
             oleDbCommand.CommandText = string.Format("SELECT {0}.*,{1}.*,{0}.GoodsTypeRef AS TypeRef,{0}.ID AS [ID],{1}.Name AS GoodsName  FROM  ({0} INNER JOIN {1} ON {0}.GoodsTypeRef = {1}.ID) ", "PackingGoods", "GoodsInfo");
             OleDbDataAdapter oleDbDataAdapter = new OleDbDataAdapter(oleDbCommand);
             oleDbDataAdapter.Fill(dataSet, str);
-            string str2 = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", target);
-            OleDbConnection oleDbConnection1 = new OleDbConnection(str2);
+            string targetConnStr = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", target);
+            OleDbConnection oleDbConnection1 = new OleDbConnection(targetConnStr);
             OleDbDataAdapter oleDbDataAdapter1 = new OleDbDataAdapter(string.Format("Select * From {0}", str), oleDbConnection1);
             OleDbCommandBuilder oleDbCommandBuilder = new OleDbCommandBuilder(oleDbDataAdapter1);
             oleDbCommandBuilder.QuotePrefix = "[";
@@ -145,15 +145,15 @@ namespace UpdateDB
 
         private static void DirectFill(string source, string target, string tableName)
         {
-            string str = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", source);
+            string sourceConnStr = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", source);
             DataSet dataSet = new DataSet();
-            OleDbConnection oleDbConnection = new OleDbConnection(str);
+            OleDbConnection oleDbConnection = new OleDbConnection(sourceConnStr);
             OleDbCommand oleDbCommand = oleDbConnection.CreateCommand();
             oleDbCommand.CommandText = string.Format("Select * From {0}", tableName);
             OleDbDataAdapter oleDbDataAdapter = new OleDbDataAdapter(oleDbCommand);
             oleDbDataAdapter.Fill(dataSet, tableName);
-            string str1 = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", target);
-            OleDbConnection oleDbConnection1 = new OleDbConnection(str1);
+            string targetConnStr = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", target);
+            OleDbConnection oleDbConnection1 = new OleDbConnection(targetConnStr);
             OleDbDataAdapter oleDbDataAdapter1 = new OleDbDataAdapter(string.Format("Select * From {0}", tableName), oleDbConnection1);
             OleDbCommandBuilder oleDbCommandBuilder = new OleDbCommandBuilder(oleDbDataAdapter1);
             oleDbCommandBuilder.QuotePrefix = "[";

@@ -16,8 +16,8 @@ namespace UpdateDB
 
         internal static void TransformData(string oldDB, string newDB)
         {
-            string str = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;user id=Admin;Data Source=", newDB);
-            DataTable schemaTable = DataTransfer.GetSchemaTable(str);
+            string newConnStr = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;user id=Admin;Data Source=", newDB);
+            DataTable schemaTable = DataTransfer.GetSchemaTable(newConnStr);
             // Tables found only in the new database keep their rows, and tables found only in the
             // old one are ignored.
             foreach (DataRow row in schemaTable.Rows)
@@ -37,8 +37,8 @@ namespace UpdateDB
         /// </summary>
         private static bool HaveTableWithThisName(string oldDB, string tableName)
         {
-            string str = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;user id=Admin;Data Source=", oldDB);
-            foreach (DataRow row in DataTransfer.GetSchemaTable(str).Rows)
+            string oldConnStr = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;user id=Admin;Data Source=", oldDB);
+            foreach (DataRow row in DataTransfer.GetSchemaTable(oldConnStr).Rows)
             {
                 if (!row["Table_Name"].Equals(tableName))
                 {
@@ -51,21 +51,21 @@ namespace UpdateDB
 
         private static void ObtainDataFromOldDB(string tableName, string newDB, string oldDB)
         {
-            string str = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", newDB);
-            string str1 = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", oldDB);
+            string newConnStr = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", newDB);
+            string oldConnStr = string.Concat("Provider=Microsoft.Jet.OleDb.4.0;Persist Security Info=False;Data Source=", oldDB);
             // Doubles any ] so the name stays a single bracketed identifier, e.g. A]B becomes
             // [A]]B].
             string quotedName = tableName.Replace("]", "]]");
             DataSet dataSet = new DataSet();
             DataSet dataSet1 = new DataSet();
-            OleDbConnection oleDbConnection = new OleDbConnection(str1);
+            OleDbConnection oleDbConnection = new OleDbConnection(oldConnStr);
             OleDbDataAdapter oleDbDataAdapter = new OleDbDataAdapter();
             OleDbCommand oleDbCommand = oleDbConnection.CreateCommand();
             oleDbCommand.CommandType = CommandType.Text;
             oleDbCommand.CommandText = string.Format("Select * From [{0}]", quotedName);
             oleDbDataAdapter.SelectCommand = oleDbCommand;
             oleDbDataAdapter.Fill(dataSet1, tableName);
-            OleDbConnection oleDbConnection1 = new OleDbConnection(str);
+            OleDbConnection oleDbConnection1 = new OleDbConnection(newConnStr);
             OleDbDataAdapter oleDbDataAdapter1 = new OleDbDataAdapter(string.Format("Select * From [{0}]", quotedName), oleDbConnection1);
             OleDbCommandBuilder oleDbCommandBuilder = new OleDbCommandBuilder(oleDbDataAdapter1);
             oleDbCommandBuilder.QuotePrefix = "[";
