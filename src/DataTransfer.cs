@@ -22,12 +22,12 @@ namespace UpdateDB
             // old one are ignored.
             foreach (DataRow row in schemaTable.Rows)
             {
-                string item = row["Table_Name"].ToString();
-                if (!DataTransfer.HaveTableWithThisName(oldDB, item))
+                string tableName = row["Table_Name"].ToString();
+                if (!DataTransfer.HaveTableWithThisName(oldDB, tableName))
                 {
                     continue;
                 }
-                DataTransfer.ObtainDataFromOldDB(item, newDB, oldDB);
+                DataTransfer.ObtainDataFromOldDB(tableName, newDB, oldDB);
             }
         }
 
@@ -80,10 +80,9 @@ namespace UpdateDB
             {
                 oleDbDataAdapter1.Fill(dataSet, tableName);
                 DataTransfer.MoveDataOneByOne(dataSet1.Tables[tableName], dataSet.Tables[tableName]);
-                DataTable item = dataSet.Tables[0];
                 // The whole table is passed rather than GetChanges, so an empty result needs no null
                 // check. Deleted rows precede added ones, so the removals run first.
-                oleDbDataAdapter1.Update(item);
+                oleDbDataAdapter1.Update(dataSet.Tables[0]);
             }
             finally
             {
